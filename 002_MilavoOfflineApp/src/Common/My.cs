@@ -27,7 +27,12 @@ public static class My
     static IRestApi restApi;
     static string cpuID;
 
-    public static string ApiBase => "https://api.video-service.example";
+    /// <summary>
+    /// Environment variables MILAVO_API_BASE and MILAVO_FILES_BASE point the app at another
+    /// backend and file store.
+    /// </summary>
+    public static string ApiBase => Environment.GetEnvironmentVariable("MILAVO_API_BASE") ?? "https://api.video-service.example";
+    public static string FilesBase => Environment.GetEnvironmentVariable("MILAVO_FILES_BASE") ?? "https://files.example";
     public static string ApiVersion => "v1";
 
     public static string AppFilePath => AppDomain.CurrentDomain.BaseDirectory;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Text.Json.Serialization;
 using Milavo.OfflineApp.Common;
 using Grpc.Net.Client;
-using Milavo.OfflineApp.GrpcClient;
 using System.Text.Json;
 using System.Security.Policy;
 using System.IO;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Common.Contracts;
 using Milavo.OfflineApp.Common;
 using Milavo.OfflineApp.Models;
 

@@ -1,6 +1,5 @@
 using System.Windows.Threading;
 using System;
-using Common.Contracts;
 using Grpc.Net.Client;
 using Milavo.Grpc.OfflineData;
 using Milavo.OfflineApp.Common;

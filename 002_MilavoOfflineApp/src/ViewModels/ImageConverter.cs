@@ -2,7 +2,7 @@ using System;
 using System.Windows.Data;
 using System.Globalization;
 using System.Windows.Media.Imaging;
-using FileViewModel = Milavo.OfflineApp.ViewModels.VideoDetailsViewModel.FileViewModel;
+using FileViewModel = Milavo.OfflineApp.ViewModels.FileViewModel;
 using System.Windows;
 
 namespace Milavo.OfflineApp.ViewModels

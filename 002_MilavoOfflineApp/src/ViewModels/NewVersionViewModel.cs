@@ -55,7 +55,7 @@ public class NewVersionViewModel : ViewModelBase
             return mustStop;
         };
 
-        var downloadUrl = "https://files.example/Milavo.OfflineApp-" + NewVersion + ".msi";
+        var downloadUrl = My.FilesBase + "/Milavo.OfflineApp-" + NewVersion + ".msi";
         var tempFolder = Path.Combine(Path.GetTempPath(), "Milavo");
         if (!Directory.Exists(tempFolder))
         {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Milavo.OfflineApp.Commands;
 using Milavo.OfflineApp.Common;
 using Milavo.OfflineApp.Services;
-using Milavo.OfflineApp.GrpcClient;
 using Milavo.OfflineApp.Entities;
 using My = Milavo.OfflineApp.Common.My;
 using Milavo.OfflineApp.Models;

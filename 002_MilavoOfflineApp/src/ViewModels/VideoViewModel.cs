@@ -125,8 +125,8 @@ namespace Milavo.OfflineApp.ViewModels
                 OnVideoActionChange(ViewActionTypes.Pause);
             }
 
-            // force: true uploads or saves the session even when it is short.
-            await State.VideoLog.UploadOrSave(logger, force: true);
+            // saveIfClosed: true keeps the session on file, so it still counts for the daily limit.
+            await State.VideoLog.UploadOrSave(logger, saveIfClosed: true);
             logger = null;
         }
     }

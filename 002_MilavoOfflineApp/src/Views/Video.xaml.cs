@@ -1,7 +1,6 @@
 using Milavo.OfflineApp.Models;
 using Milavo.OfflineApp.Services;
 using Milavo.OfflineApp.ViewModels;
-using Milavo.OfflineApp.ViewModels.InnerComponents;
 using System;
 using System.Globalization;
 using System.Windows;

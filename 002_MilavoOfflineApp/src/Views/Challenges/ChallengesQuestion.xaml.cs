@@ -1,5 +1,5 @@
 using Milavo.OfflineApp.Helpers;
-using Milavo.OfflineApp.Models.TriviaGame;
+using static Milavo.OfflineApp.Models.TriviaGame;
 using Milavo.OfflineApp.Services;
 using Milavo.OfflineApp.ViewModels;
 using Milavo.OfflineApp.ViewModels.Challenges;
@@ -112,7 +112,7 @@ public partial class ChallengesQuestion : UserControl
                 Score = data.TotalScore,
                 Bonus = data.TotalBonus,
                 Answers = data.Answers
-            }, background: true);
+            }, saveIfClosed: true);
 
         //go to results
         State.CurrModal = null; //exit from full nav screen
@@ -170,7 +170,7 @@ public partial class ChallengesQuestion : UserControl
             currQuestion.Score = 10;
 
             //bonus is set only if no lifeline is used
-            if(currQuestion.Helps == TriviaHelps.None) {
+            if(currQuestion.Helps == TriviaHelps.none) {
                 // B1 is checked first, and B2 applies only to answers slower than B1. For example,
                 // with B1.Time 5 and B2.Time 10, an answer at 7 s gets B2.Bonus.
                 if (currQuestion.AnswerTime <= State.CurrDataTrivia.Settings.B1.Time)

@@ -1,0 +1,80 @@
+using Milavo.OfflineApp.Models;
+using Milavo.OfflineApp.Services;
+
+namespace Milavo.Tests.App;
+
+public class VideoLogServiceTests
+{
+    private static readonly Random random = new();
+
+    private static User user(string limit, params UserDailyView[] dailyUsage) =>
+        new() { Id = random.Next(1000, int.MaxValue), Name = "נועה", Limit = new LimitInfo(limit), DailyUsage = dailyUsage.ToList() };
+
+    private static Video video(int id, int durationSecs) => new() { Id = id, Asset = $"asset{id}", Title = "שיעור", DurationSecs = durationSecs };
+
+    /// <summary>
+    /// A kept session of the user's, on file as the service keeps it, and a new service that
+    /// loads it.
+    /// </summary>
+    private static async Task<VideoLogService> withSession(User user, int videoID, int durationSecs)
+    {
+        var session = new VideoLogService().OpenSession(Guid.NewGuid(), user.Id, videoID);
+        session.Duration = durationSecs;
+        await session.SaveToFile(TestSetup.LogsFolder);
+        State.CurrUser = user;
+        return new VideoLogService();
+    }
+
+    [Fact]
+    public async Task MinutesLimit_CountsSessionsAndTodaysUsage_RefusedAtExactlyTheLimit()
+    {
+        var child = user("10M", new UserDailyView { VideoID = 1, DurationSecs = 200 });
+        var service = await withSession(child, 2, 300);
+
+        State.LastSync = DateTime.Now;
+        Assert.True(service.CanViewNext(child, video(3, 99)));
+        Assert.False(service.CanViewNext(child, video(3, 100)));
+
+        // Usage from a sync of another day is not today's.
+        State.LastSync = DateTime.Today.AddDays(-1);
+        Assert.True(service.CanViewNext(child, video(3, 299)));
+        Assert.False(service.CanViewNext(child, video(3, 300)));
+    }
+
+    [Fact]
+    public async Task VideosLimit_RefusesNewVideo_AllowsOneAlreadySeenToday()
+    {
+        var child = user("2V", new UserDailyView { VideoID = 6, DurationSecs = 60 });
+        var service = await withSession(child, 5, 60);
+        State.LastSync = DateTime.Now;
+
+        Assert.False(service.CanViewNext(child, video(7, 60)));
+        Assert.True(service.CanViewNext(child, video(5, 60)));
+        Assert.True(service.CanViewNext(child, video(6, 60)));
+
+        var free = user("X");
+        State.CurrUser = free;
+        Assert.True(service.CanViewNext(free, video(7, 60)));
+    }
+
+    [Fact]
+    public async Task SessionWhoseUploadFails_IsKeptWithItsEntries_AndCountsAfterReload()
+    {
+        var child = user("10M");
+        var service = new VideoLogService();
+        var session = service.OpenSession(Guid.NewGuid(), child.Id, 4);
+        session.Duration = 600;
+        session.Logs!.Add(new ViewActionModel.ViewActionEntry(ViewActionTypes.Play, 0));
+        session.Logs.Add(new ViewActionModel.ViewActionEntry(ViewActionTypes.Pause, 12.5f));
+
+        await service.UploadOrSave(session);
+
+        var file = Path.Combine(TestSetup.LogsFolder, session.Session + ".log");
+        var kept = File.ReadAllText(file).JsonTo<ViewActionModel>();
+        Assert.Equal(new[] { ViewActionTypes.Play, ViewActionTypes.Pause }, kept.Logs!.Select(x => x.ActionID));
+        Assert.Equal(12.5f, kept.Logs[1].Position);
+        State.CurrUser = child;
+        State.LastSync = DateTime.Now;
+        Assert.False(new VideoLogService().CanViewNext(child, video(8, 1)));
+    }
+}
