@@ -35,6 +35,16 @@ internal static class TestSetup
     public static T Field<T>(object owner, string name) =>
         (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(owner)!;
 
+    /// <summary>
+    /// Waits up to ten seconds for what the app does in the background.
+    /// </summary>
+    public static async Task Until(Func<bool> condition)
+    {
+        for (var i = 0; i < 100 && !condition(); i++)
+            await Task.Delay(100);
+        Assert.True(condition());
+    }
+
     private static int freePort()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);

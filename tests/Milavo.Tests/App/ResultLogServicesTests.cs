@@ -1,3 +1,4 @@
+using Milavo.OfflineApp.Common;
 using Milavo.OfflineApp.Models;
 using Milavo.OfflineApp.Services;
 
@@ -33,5 +34,56 @@ public class ResultLogServicesTests
         var loaded = TestSetup.Field<List<TriviaGameModel>>(new TriviaLogService(), "list").Single(x => x.Uid == game.Uid);
         Assert.Equal((30, 5, 11, TriviaGame.TriviaHelps._5050), (loaded.Score, loaded.Bonus, loaded.Answers.Single().TriviaQID, loaded.Answers.Single().Helps));
         loaded.DeleteFile();
+    }
+
+    [Fact]
+    public async Task ExamResult_Online_IsDelivered_AndOneSavedOfflineIsSentWhenOnlineChangeFires()
+    {
+        var userID = Random.Shared.Next();
+        var sentNow = new ExamActionModel { AccountUid = BackendStub.AccountUid, UserID = userID, ExamID = 1 };
+        var sentLater = new ExamActionModel { AccountUid = BackendStub.AccountUid, UserID = userID, ExamID = 2 };
+        sentNow.Answers.Add(new ExamAnswerActionModel { QuestionID = 10, IsCorrect = true });
+        var service = new ExamLogService();
+        State.IsOnline = false;
+        await service.UploadOrSave(sentLater);
+        var file = Path.Combine(TestSetup.LogsFolder, $"{sentLater.Uid}.exm");
+        Assert.True(File.Exists(file));
+
+        await using var backend = await BackendStub.StartAsync();
+        State.IsOnline = true;
+        await service.UploadOrSave(sentNow);
+        Events.OnOnlineChange();
+        await TestSetup.Until(() => !File.Exists(file));
+
+        var exams = backend.Received.Exams.Where(x => (int)x["userID"]! == userID).ToList();
+        var first = exams.Single(x => (int)x["examID"]! == 1);
+        Assert.Equal((10, true), ((int)first["answers"]![0]!["examQID"]!, (bool)first["answers"]![0]!["isCorrect"]!));
+        Assert.Contains(exams, x => (int)x["examID"]! == 2);
+        Assert.False(File.Exists(Path.Combine(TestSetup.LogsFolder, $"{sentNow.Uid}.exm")));
+    }
+
+    [Fact]
+    public async Task TriviaGame_Online_IsDelivered_AndOneSavedOfflineIsSentWhenOnlineChangeFires()
+    {
+        var userID = Random.Shared.Next();
+        var sentNow = new TriviaGameModel { AccountUid = BackendStub.AccountUid, UserID = userID, Score = 40 };
+        var sentLater = new TriviaGameModel { AccountUid = BackendStub.AccountUid, UserID = userID, Score = 70 };
+        sentNow.Answers.Add(new TriviaGame.UserTriviaA { TriviaQID = 21, IsCorrect = true, Score = 10 });
+        var service = new TriviaLogService();
+        State.IsOnline = false;
+        await service.UploadOrSave(sentLater);
+        var file = Path.Combine(TestSetup.LogsFolder, $"{sentLater.Uid}.trv");
+        Assert.True(File.Exists(file));
+
+        await using var backend = await BackendStub.StartAsync();
+        State.IsOnline = true;
+        await service.UploadOrSave(sentNow);
+        Events.OnOnlineChange();
+        await TestSetup.Until(() => !File.Exists(file));
+
+        var games = backend.Received.Challenges.Where(x => (int)x["u"]! == userID).ToList();
+        Assert.Equal(21, (int)games.Single(x => (int)x["s"]! == 40)["as"]![0]!["qid"]!);
+        Assert.Contains(games, x => (int)x["s"]! == 70);
+        Assert.False(File.Exists(Path.Combine(TestSetup.LogsFolder, $"{sentNow.Uid}.trv")));
     }
 }

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.SignalR.Client;
 using Milavo.OfflineApp.Models;
 using Milavo.OfflineApp.Services;
 
@@ -76,5 +77,35 @@ public class VideoLogServiceTests
         State.CurrUser = child;
         State.LastSync = DateTime.Now;
         Assert.False(new VideoLogService().CanViewNext(child, video(8, 1)));
+    }
+
+    [Fact]
+    public async Task Upload_GoesThroughTheHubWhenConnected_AndRestWithHubErrorWhenNot()
+    {
+        // Started while the backend is down: its hub connection fails, which it writes out.
+        var console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        VideoLogService disconnected;
+        try
+        {
+            disconnected = new VideoLogService();
+            await TestSetup.Until(() => output.ToString().Length > 0);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        await using var backend = await BackendStub.StartAsync();
+        var connected = new VideoLogService();
+        await TestSetup.Until(() => TestSetup.Field<HubConnection>(connected, "connection").State == HubConnectionState.Connected);
+
+        Assert.True(await disconnected.Upload(new OfflineViewActionReq { AccountUid = BackendStub.AccountUid, UserID = 1, SessionID = "via-rest" }));
+        Assert.True(await connected.Upload(new OfflineViewActionReq { AccountUid = BackendStub.AccountUid, UserID = 1, SessionID = "via-hub" }));
+
+        var logs = backend.Received.ViewLogs.ToDictionary(x => (string)x.Payload["sessionID"]!);
+        Assert.Equal(("rest", "disconnected"), (logs["via-rest"].Via, (string)logs["via-rest"].Payload["hubError"]));
+        Assert.Equal(("hub", null), (logs["via-hub"].Via, (string)logs["via-hub"].Payload["hubError"]));
     }
 }
