@@ -16,6 +16,7 @@ public partial class MainWindow : Window
     #region Members
 
     private WindowState m_storedWindowState;
+    private System.Windows.Forms.NotifyIcon? m_notifyIcon;
     #endregion
 
 
@@ -28,6 +29,14 @@ public partial class MainWindow : Window
     public MainWindow()
     {
         this.InitializeComponent();
+
+        // While the window is minimised, this tray icon stands in for it.
+        this.m_notifyIcon = new System.Windows.Forms.NotifyIcon
+        {
+            Text = this.Title,
+            Icon = System.Drawing.SystemIcons.Application
+        };
+        this.m_notifyIcon.Click += this.m_notifyIcon_Click;
     }
 
     #endregion Constructors
@@ -36,11 +45,17 @@ public partial class MainWindow : Window
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1801:ReviewUnusedParameters", MessageId = "sender")]
     private void OnClose(object sender, CancelEventArgs args)
     {
+        this.m_notifyIcon?.Dispose();
+        this.m_notifyIcon = null;
     }
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1801:ReviewUnusedParameters", MessageId = "sender")]
     private void OnStateChanged(object sender, EventArgs args)
     {
+        if (this.WindowState == WindowState.Minimized)
+            this.Hide();
+        else
+            this.m_storedWindowState = this.WindowState;
     }
 
     /// <summary>
@@ -49,10 +64,13 @@ public partial class MainWindow : Window
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1801:ReviewUnusedParameters", MessageId = "sender")]
     private void OnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs args)
     {
+        this.CheckTrayIcon();
     }
 
     private void m_notifyIcon_Click(object sender, EventArgs e)
     {
+        this.Show();
+        this.WindowState = this.m_storedWindowState;
     }
 
     #endregion
@@ -61,10 +79,13 @@ public partial class MainWindow : Window
 
     private void CheckTrayIcon()
     {
+        this.ShowTrayIcon(!this.IsVisible);
     }
 
     private void ShowTrayIcon(bool show)
     {
+        if (this.m_notifyIcon != null)
+            this.m_notifyIcon.Visible = show;
     }
     #endregion
     #region Hilfsfunktionen
@@ -110,12 +131,15 @@ public partial class MainWindow : Window
             }
             catch (Exception) { }
 
+            // Syncs the files of whichever account signs in: a restored one, a trial or one from the
+            // login screen.
+            SyncService.Init();
+
             // && binds tighter than ||. A saved non-trial session is always restored. A saved
             // trial session is restored only if its Uid matches the fetched trial account.
             if (State.CurrData != null && State.CurrData.IsTrial == true && State.TrialData != null && State.CurrData.Uid == State.TrialData.Uid
                 || State.CurrData != null && State.CurrData.IsTrial == false)
             {
-                SyncService.Init();
                 // Passes a new account built from the CurrData fields, not CurrData itself.
                 My.AccountLogin(new OfflineAuthAccount
                 {
@@ -130,7 +154,6 @@ public partial class MainWindow : Window
                 // With no session to restore, the fetched trial account is used if there is one.
                 if (State.TrialData != null)
                 {
-                    SyncService.Init();
                     My.AccountLogin(State.TrialData);
                 }
 

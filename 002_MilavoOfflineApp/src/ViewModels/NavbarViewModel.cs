@@ -21,18 +21,20 @@ public class NavbarViewModel : ViewModelBase
 
         WebsiteCommand = new OpenUrlCommand();
         SwitchUserCommand = new UserLogoutCommand();
-        if (State.CurrDataTrivia == null)
+        // Decided when it runs: the trivia data is read (trivia.d) and synced after this is built.
+        OpenChallengesCommand = new RelayCommand(_ =>
         {
-            OpenChallengesCommand = new RelayCommand(_ =>
-                    MessageBox.Show("אתגר הטירוויה אינו זמין\u00A0למשתמש\u00A0זה", "לא זמין",
-                        MessageBoxButtons.OK, MessageBoxIcon.Warning),
-                null);
-        }
-        else
-        {
-            OpenChallengesCommand = new NavCommand(() => new ChallengesInstructionsViewModel());
-        }
-        
+            if (State.CurrDataTrivia == null)
+            {
+                MessageBox.Show("אתגר הטירוויה אינו זמין\u00A0למשתמש\u00A0זה", "לא זמין",
+                        MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+            else
+            {
+                My.OpenChallenges();
+            }
+        }, null);
+
         OpenStudyCommand = new NavCommand(() => new VideoListViewModel());
     }
 

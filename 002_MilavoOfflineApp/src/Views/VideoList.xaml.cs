@@ -12,7 +12,8 @@ namespace Milavo.OfflineApp.Views;
 public partial class VideoList : UserControl
 {
     /// <summary>
-    /// Download state and placeholder fading are handled entirely by XAML triggers.
+    /// The groups, the lessons with their download state, and the placeholder fading are all
+    /// bound or triggered in XAML.
     /// </summary>
     public VideoList()
     {

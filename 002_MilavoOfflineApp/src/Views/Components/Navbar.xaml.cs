@@ -11,7 +11,7 @@ namespace Milavo.OfflineApp.Views.Components
     public partial class Navbar : UserControl
     {
         /// <summary>
-        /// Displays User.FirstName and User.Email from whatever DataContext the host supplies.
+        /// Shows NavbarViewModel: the family and profile names and the navigation buttons.
         /// </summary>
         public Navbar()
         {
