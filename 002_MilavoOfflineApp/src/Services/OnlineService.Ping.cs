@@ -15,7 +15,7 @@ namespace Milavo.OfflineApp.Services
             var isOnline = false;
             try
             {
-                newVersion = await My.RestApi.Ping(State.CurrAccount?.Uid, My.CPU);
+                newVersion = (await My.RestApi.Ping(State.CurrAccount?.Uid, My.CPU))?.Trim();
                 isOnline = true;
             }
             catch (Exception)
@@ -28,10 +28,10 @@ namespace Milavo.OfflineApp.Services
                 Events.OnOnlineChange();
             }
 
-            if (isOnline && !State.IsDownloading && Version.TryParse(newVersion?.Trim(), out var version)
+            if (isOnline && !State.IsDownloading && Version.TryParse(newVersion, out var version)
                 && version > Version.Parse(My.CurrVersion))
             {
-                Events.OnNewVersion(newVersion!.Trim());
+                Events.OnNewVersion(newVersion!);
             }
         }
     }

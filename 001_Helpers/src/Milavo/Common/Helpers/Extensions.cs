@@ -36,7 +36,7 @@ namespace Milavo.Common.Helpers
         public static string Encrypt(this string plainText, string key)
         {
             using var aes = Aes.Create();
-            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(key));
+            aes.Key = aesKey(key);
             aes.GenerateIV();
             var cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(plainText), aes.IV);
             return Convert.ToBase64String(aes.IV.Concat(cipher).ToArray());
@@ -46,10 +46,12 @@ namespace Milavo.Common.Helpers
         {
             var data = Convert.FromBase64String(cipherText);
             using var aes = Aes.Create();
-            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(key));
+            aes.Key = aesKey(key);
             var iv = data.AsSpan(0, aes.BlockSize / 8);
             return Encoding.UTF8.GetString(aes.DecryptCbc(data.AsSpan(iv.Length), iv));
         }
+
+        private static byte[] aesKey(string key) => SHA256.HashData(Encoding.UTF8.GetBytes(key));
 
         public static double ToGigaBytes(this long bytes) => bytes / 1024d / 1024d / 1024d;
 
