@@ -68,6 +68,7 @@ public class ExamActionModel
     public async Task SaveToFile(string folder)
     {
         FilePath = My.AddToFolder(folder, $"{Uid}.exm", false);
+        Directory.CreateDirectory(folder);
         // OpenOrCreate does not truncate. Writing shorter JSON over a longer existing file would
         // leave trailing bytes, but each Uid is new, so in practice the file is fresh.
         await using var fs = new FileStream(FilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);

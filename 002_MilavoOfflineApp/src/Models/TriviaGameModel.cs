@@ -20,6 +20,7 @@ namespace Milavo.OfflineApp.Models
 		public async Task SaveToFile(string folder)
 		{
 			FilePath = My.AddToFolder(folder, $"{Uid}.trv");
+			Directory.CreateDirectory(folder);
 
 			// OpenOrCreate does not truncate, so a shorter JSON written over a longer file leaves
 			// stale bytes at the end.

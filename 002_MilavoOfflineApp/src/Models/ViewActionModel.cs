@@ -74,8 +74,7 @@ namespace Milavo.OfflineApp.Models
 
 				var sucsess = await VideoLog.Upload(entry.ToRequest(this));
 
-				// Runs on a pool thread, so Logs can be appended while another thread reads or
-				// saves it.
+				// Runs on a pool thread; UploadOrSave reads a copy of Logs.
 				if (!sucsess)
 					Logs.Add(entry);
 			});
@@ -85,6 +84,7 @@ namespace Milavo.OfflineApp.Models
 		{
 			// Named by Session, so one session always maps to one .log file.
 			FilePath = My.AddToFolder(folder, Session + ".log");
+			Directory.CreateDirectory(folder);
 
 			// OpenOrCreate does not truncate; a shorter write leaves old trailing bytes.
 			using var fs = new FileStream(FilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);

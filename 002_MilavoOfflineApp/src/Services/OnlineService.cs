@@ -94,7 +94,7 @@ namespace Milavo.OfflineApp.Services
                 {
                     throw new Exception(bag.Msg);
                 }
-
+                State.LastSync = DateTime.Now;
 
                 // Compares MD5 hashes of the serialized data, so state is replaced, saved and
                 // announced only when the content differs.
@@ -117,7 +117,6 @@ namespace Milavo.OfflineApp.Services
                     Events.OnSyncedProfile();
                 }
 
-                State.LastSync = DateTime.Now;
                 // Accounts with IsChallenge pull trivia right after each profile sync, on top of
                 // their own ten-minute timer.
                 if (bag.Data.IsChallenge)

@@ -128,7 +128,7 @@ public class VideoLogService
         // ones already logged.
         var failed = new List<ViewActionModel.ViewActionEntry>();
 
-        foreach (var log in item.Logs)
+        foreach (var log in item.Logs.ToList())
         {
             if (!await Upload(log.ToRequest(item)))
             {

@@ -37,6 +37,32 @@ public class ResultLogServicesTests
     }
 
     [Fact]
+    public async Task ResultsSavedOffline_AfterAccountLogoutDeletedTheDataFolder_LandAsTheirFiles()
+    {
+        State.IsOnline = false;
+        var exams = new ExamLogService();
+        var trivia = new TriviaLogService();
+        var videos = new VideoLogService();
+        var exam = new ExamActionModel { AccountUid = Guid.NewGuid(), UserID = 3, ExamID = 9 };
+        var game = new TriviaGameModel { AccountUid = Guid.NewGuid(), UserID = 3, Score = 10 };
+        var session = videos.OpenSession(Guid.NewGuid(), 3, 9);
+        session.Logs!.Add(new ViewActionModel.ViewActionEntry(ViewActionTypes.Pause, 1));
+        // As My.AccountLogout does, logs/ included.
+        Directory.Delete(TestSetup.DataFolder, true);
+
+        await exams.UploadOrSave(exam);
+        await trivia.UploadOrSave(game);
+        await videos.UploadOrSave(session);
+
+        Assert.True(File.Exists(Path.Combine(TestSetup.LogsFolder, $"{exam.Uid}.exm")));
+        Assert.True(File.Exists(Path.Combine(TestSetup.LogsFolder, $"{game.Uid}.trv")));
+        Assert.True(File.Exists(Path.Combine(TestSetup.LogsFolder, session.Session + ".log")));
+        exam.DeleteFile();
+        game.DeleteFile();
+        session.DeleteFile();
+    }
+
+    [Fact]
     public async Task ExamResult_Online_IsDelivered_AndOneSavedOfflineIsSentWhenOnlineChangeFires()
     {
         var userID = Random.Shared.Next();
