@@ -21,6 +21,8 @@ public class JwtHelperTests
         Assert.Equal("dana", access.Identity.Name);
         Assert.Equal(id, JwtHelper.ParseRefreshToken(tokens.RefreshToken, ClaimTypes.NameIdentifier));
         Assert.InRange(tokens.RefreshTokenExpiration, DateTime.UtcNow.AddDays(3).AddMinutes(-1), DateTime.UtcNow.AddDays(3));
+        Assert.ThrowsAny<SecurityTokenException>(() => new JwtSecurityTokenHandler().ValidateToken(tokens.RefreshToken, JwtHelper.GetTokenValidationParameters(), out _));
+        Assert.ThrowsAny<SecurityTokenException>(() => JwtHelper.ParseRefreshToken(tokens.AccessToken, ClaimTypes.NameIdentifier));
     }
 
     [Fact]
@@ -43,7 +45,7 @@ public class JwtHelperTests
         }));
         Assert.ThrowsAny<SecurityTokenException>(() => JwtHelper.ParseRefreshToken(foreign, ClaimTypes.NameIdentifier));
 
-        var notGuid = JwtHelper.Generate(new List<Claim> { new(ClaimTypes.NameIdentifier, "not-a-guid") }, DateTime.UtcNow.AddHours(1));
+        var notGuid = JwtHelper.GenerateJwtToken(new List<Claim> { new(ClaimTypes.NameIdentifier, "not-a-guid") }).RefreshToken;
         Assert.Throws<SecurityTokenException>(() => JwtHelper.ParseRefreshToken(notGuid, ClaimTypes.NameIdentifier));
         Assert.Throws<SecurityTokenException>(() => JwtHelper.ParseRefreshToken(notGuid, "account"));
     }
@@ -51,12 +53,20 @@ public class JwtHelperTests
     [Fact]
     public async Task RefreshToken_IssuesAccessTokenFromGetClaims_AndWrapsTheirFailure()
     {
-        var tokens = JwtHelper.GenerateJwtToken(claims(Guid.NewGuid()));
+        var id = Guid.NewGuid();
+        var tokens = JwtHelper.GenerateJwtToken(claims(id));
+        string subject = null;
 
-        var access = await JwtHelper.RefreshToken(tokens.RefreshToken, _ => Task.FromResult(new List<Claim> { new(ClaimTypes.Role, "parent") }));
+        var access = await JwtHelper.RefreshToken(tokens.RefreshToken, pk =>
+        {
+            subject = pk;
+            return Task.FromResult(new List<Claim> { new(ClaimTypes.Role, "parent") });
+        });
 
+        Assert.Equal(id.ToString(), subject);
         var principal = new JwtSecurityTokenHandler().ValidateToken(access, JwtHelper.GetTokenValidationParameters(), out _);
         Assert.Equal("parent", principal.FindFirst(ClaimTypes.Role).Value);
+        await Assert.ThrowsAnyAsync<SecurityTokenException>(() => JwtHelper.RefreshToken(tokens.AccessToken, _ => Task.FromResult(new List<Claim>())));
         var ex = await Assert.ThrowsAsync<Exception>(() => JwtHelper.RefreshToken(tokens.RefreshToken, _ => throw new InvalidOperationException("gone")));
         Assert.IsType<InvalidOperationException>(ex.InnerException);
     }

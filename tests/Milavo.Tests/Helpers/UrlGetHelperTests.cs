@@ -75,6 +75,21 @@ public class UrlGetHelperTests : IDisposable
     }
 
     [Fact]
+    public async Task Post_WithFiles_SendsMultipartFormWithDataFieldsAndFiles()
+    {
+        var server = reply(200, "");
+
+        await new UrlGetHelper(url).Post("upload", new Dictionary<string, string> { ["user"] = "dana" }, new Dictionary<string, byte[]> { ["report.txt"] = Encoding.UTF8.GetBytes("grade 3") });
+
+        var request = await server;
+        Assert.StartsWith("multipart/form-data", request.ContentType);
+        Assert.Contains("name=user", request.Body);
+        Assert.Contains("dana", request.Body);
+        Assert.Contains("filename=report.txt", request.Body);
+        Assert.Contains("grade 3", request.Body);
+    }
+
+    [Fact]
     public async Task Exec_WithDataAsParameters_SendsFormFields()
     {
         var server = reply(200, "");

@@ -7,6 +7,7 @@ namespace Milavo.Common.Helpers
     public static class CuttlyHelper
     {
         private const string serviceUrl = "https://cutt.ly/api/api.php?key={0}&short={1}";
+        private static readonly UrlGetHelper urlGetHelper = new UrlGetHelper();
 
         public static string Shorten(string apiKey,string url)
         {
@@ -29,11 +30,8 @@ namespace Milavo.Common.Helpers
             if (userDomain > 0)
                 cuttlyUrl += $"&userDomain={userDomain}";
 
-            var urlGetHelper = new UrlGetHelper();
-
-            // The url is inserted into the query as is, so any characters in it reach the service
-            // unescaped.
-            var queryUrl = string.Format(cuttlyUrl, apiKey, url);
+            // The url is escaped into the query, so its own query string stays one parameter.
+            var queryUrl = string.Format(cuttlyUrl, apiKey, WebUtility.UrlEncode(url));
 
             var getResult = await urlGetHelper.Get(queryUrl);
 

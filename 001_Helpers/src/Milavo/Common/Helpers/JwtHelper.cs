@@ -19,6 +19,8 @@ namespace Milavo.Common.Helpers
         private const string JWT_SECRET = "YOUR_JWT_SECRET_PLACEHOLDER_AT_LEAST_32_CHARS";
         private const string JWT_ISSUER = "MilavoApi";
         private const int REFRESH_TOKEN_EPIRATION_DAYS = 3;
+        // The refresh token's typ header, so that neither token type validates as the other.
+        private const string REFRESH_TOKEN_TYPE = "refresh+jwt";
 
         /// <summary>
         /// Signs the given claims with no NotBefore and no audience, expiring at expireAt.
@@ -62,6 +64,7 @@ namespace Milavo.Common.Helpers
             {
                 Subject = new ClaimsIdentity(new List<Claim>() { nameIdentifierClaim }),
                 Issuer = JWT_ISSUER,
+                TokenType = REFRESH_TOKEN_TYPE,
                 SigningCredentials = new SigningCredentials(new SymmetricSecurityKey(Encoding.UTF8.GetBytes(JWT_SECRET)), SecurityAlgorithms.HmacSha256Signature),
                 Expires = expireAt
             };
@@ -79,7 +82,7 @@ namespace Milavo.Common.Helpers
         public static TokenValidationParameters GetTokenValidationParameters(bool validateLifetime = true)
         {
             // Audience is never checked, so any token from this issuer and key passes regardless
-            // of its audience.
+            // of its audience; only the access token's typ passes, so a refresh token does not.
             return new TokenValidationParameters
             {
                 IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(JWT_SECRET)),
@@ -88,7 +91,8 @@ namespace Milavo.Common.Helpers
                 ClockSkew = TimeSpan.Zero,
                 ValidateIssuer = true,
                 ValidIssuer = JWT_ISSUER,
-                ValidateAudience = false
+                ValidateAudience = false,
+                ValidTypes = new[] { JwtConstants.HeaderType }
             };
         }
 
@@ -99,6 +103,7 @@ namespace Milavo.Common.Helpers
         public static async Task<string> RefreshToken(string refreshToken, Func<string, Task<List<Claim>>> getClaims)
         {
             var tokenValidationParameters = GetTokenValidationParameters();
+            tokenValidationParameters.ValidTypes = new[] { REFRESH_TOKEN_TYPE };
 
             var principal = new JwtSecurityTokenHandler().ValidateToken(refreshToken, tokenValidationParameters, out var validatedToken);
             var jwtSecurityToken = validatedToken as JwtSecurityToken;
@@ -108,9 +113,8 @@ namespace Milavo.Common.Helpers
             if (jwtSecurityToken == null || !jwtSecurityToken.Header.Alg.Equals(SecurityAlgorithms.HmacSha256, StringComparison.InvariantCultureIgnoreCase))
                 throw new SecurityTokenException("Invalid token");
 
-            // Identity.Name is whatever claim the handler maps to the name type; a token without
-            // one passes null to getClaims.
-            var pk = principal.Identity.Name;
+            // The refresh token holds only the NameIdentifier, which getClaims receives.
+            var pk = principal.FindFirst(ClaimTypes.NameIdentifier)?.Value;
 
             List<Claim> claims;
 
@@ -135,6 +139,7 @@ namespace Milavo.Common.Helpers
         public static Guid ParseRefreshToken(string refreshToken, string claimName)
         {
             var tokenValidationParameters = GetTokenValidationParameters();
+            tokenValidationParameters.ValidTypes = new[] { REFRESH_TOKEN_TYPE };
 
             var tokenPrincipal = new JwtSecurityTokenHandler().ValidateToken(refreshToken, tokenValidationParameters, out var validatedToken);
             var jwtSecurityToken = validatedToken as JwtSecurityToken;

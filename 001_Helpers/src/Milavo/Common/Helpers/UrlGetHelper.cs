@@ -57,8 +57,8 @@ namespace Milavo.Common.Helpers
 
         public async Task<RestResult> Post(string url, Dictionary<string, string> data, Dictionary<string, byte[]> files = null, Dictionary<string, string> headers = null)
         {
-            // The dictionary is passed as data with dataAsParameters left false, so it is sent as
-            // a JSON body, not as form fields.
+            // The dictionary is passed as data with dataAsParameters left false, so without files
+            // it is sent as a JSON body, not as form fields.
             return await Exec(HttpMethod.Post, url, data, files, headers);
         }
 
@@ -86,7 +86,19 @@ namespace Milavo.Common.Helpers
                 }
             }
 
-            if (data != null)
+            if (files != null && files.Any())
+            {
+                // Files make the request a multipart form: the data members become its fields and
+                // each file a part named by its key.
+                var form = new MultipartFormDataContent();
+                if (data != null)
+                    foreach (var d in data.ToJson(JsonExtensions.JsonOptionFlags.IgnoreDefaults).JsonTo<Dictionary<string, string>>(JsonExtensions.JsonOptionFlags.IgnoreDefaults))
+                        form.Add(new StringContent(d.Value), d.Key);
+                foreach (var f in files)
+                    form.Add(new ByteArrayContent(f.Value), f.Key, f.Key);
+                request.Content = form;
+            }
+            else if (data != null)
             {
                 if (!dataAsParameters)
                 {
