@@ -83,7 +83,7 @@ public static class Backend
         api.MapPost("/offline-data", (JsonObject req) => ofAccount(req, file["data"]!));
         api.MapPost("/offline-data-trivia", (JsonObject req) => ofAccount(req, file["dataTrivia"]!));
         api.MapPost("/logs/view", (JsonObject req, Received received) => keep(received.ViewLogs, new("rest", req)));
-        api.MapPost("/offline-exam", (JsonObject req, Received received) => keep(received.Exams, req));
+        api.MapPost("/offline-exam", (JsonObject req, Received received) => isAccount(req) ? keep(received.Exams, req) : result(404, "Not Found"));
         api.MapPost("/offline-challenge/1", (JsonObject req, Received received) => keep(received.Challenges, req));
         api.MapHub<VideoHub>("/video-hub");
 
@@ -107,8 +107,9 @@ public static class Backend
 
         return app;
 
-        JsonObject ofAccount(JsonObject req, JsonNode data) =>
-            Guid.TryParse((string?)req["accountUid"], out var uid) && uid == accountUid ? result(0, "", data) : result(404, "Not Found");
+        JsonObject ofAccount(JsonObject req, JsonNode data) => isAccount(req) ? result(0, "", data) : result(404, "Not Found");
+
+        bool isAccount(JsonObject req) => Guid.TryParse((string?)req["accountUid"], out var uid) && uid == accountUid;
     }
 
     private static JsonObject result(int code, string msg = "", JsonNode? data = null) =>

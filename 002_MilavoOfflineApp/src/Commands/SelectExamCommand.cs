@@ -5,7 +5,7 @@ using Milavo.OfflineApp.ViewModels;
 namespace Milavo.OfflineApp.Commands
 {
     /// <summary>
-    /// Opens an exam page and is always enabled. The stored back view model is not passed on.
+    /// Opens an exam page, with the stored back view model, and is always enabled.
     /// </summary>
     public class SelectExamCommand : CommandBase
     {
@@ -29,7 +29,7 @@ namespace Milavo.OfflineApp.Commands
         public override void Execute(object parameter)
         {
             State.CurrModal = null;
-            State.CurrPage = new ExamViewModel(exam, null);
+            State.CurrPage = new ExamViewModel(exam, backViewModel);
         }
     }
 }

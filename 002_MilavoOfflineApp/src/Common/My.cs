@@ -35,7 +35,7 @@ public static class My
     public static string FilesBase => Environment.GetEnvironmentVariable("MILAVO_FILES_BASE") ?? "https://files.example";
     public static string ApiVersion => "v1";
 
-    public static string AppFilePath => AppDomain.CurrentDomain.BaseDirectory;
+    public static string AppFilePath => Assembly.GetEntryAssembly()!.Location;
 
     /// <summary>
     /// gets app file name without extension
@@ -217,7 +217,7 @@ public static class My
 
         }
 
-        var ret = AppFileName.Replace(AppFolder, targetFolder);
+        var ret = AppFilePath.Replace(AppFolder, targetFolder);
 
         return ret;
     }

@@ -181,15 +181,22 @@ public static class SyncService
                 catch (Exception e)
                 {
                     // Failures are reported to the server only if the sync was not cancelled, so a
-                    // logout does not send a burst of reports.
+                    // logout does not send a burst of reports. A report that cannot be sent is
+                    // dropped, and the sync goes on.
                     if (!cancelToken.IsCancellationRequested)
                     {
-                        await My.GrpcClient!.ReportAsync(new()
+                        try
                         {
-                            AccountUid = State.CurrAccount!.Uid.ToString(),
-                            Method = $"Sync.Download,{download.FullName}",
-                            Msg = e.Message
-                        });
+                            await My.GrpcClient!.ReportAsync(new()
+                            {
+                                AccountUid = State.CurrAccount!.Uid.ToString(),
+                                Method = $"Sync.Download,{download.FullName}",
+                                Msg = e.Message
+                            });
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
 
@@ -211,9 +218,16 @@ public static class SyncService
             progressArgs.Msg = $"מוחק {curr} מתוך {total} קבצים מיותרים";
             Events.OnSyncingFiles(progressArgs);
 
+            // A file that cannot be deleted now, open or locked, is left for the next sync.
             foreach (var file in redundant.Values)
             {
-                file.Delete();
+                try
+                {
+                    file.Delete();
+                }
+                catch
+                {
+                }
                 curr++;
                 progressArgs.Msg = $"מוחק {curr} מתוך {total} קבצים מיותרים";
                 Events.OnSyncingFiles(progressArgs);

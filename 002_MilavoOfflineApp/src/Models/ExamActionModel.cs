@@ -50,11 +50,10 @@ public class ExamActionModel
     public int ExamID { get; set; }
 
     /// <summary>
-    /// Get-only, so the value is fixed when the object is created. System.Text.Json does not set it
-    /// on read, so a loaded file gets a fresh time rather than the saved one.
+    /// Init-only, so the value is fixed when the object is created, or read back from its file.
     /// </summary>
     [JsonPropertyName("c")]
-    public long Created { get; } = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+    public long Created { get; init; } = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
     [JsonPropertyName("as")]
     public List<ExamAnswerActionModel> Answers { get; set; } = [];

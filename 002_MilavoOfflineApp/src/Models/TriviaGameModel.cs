@@ -22,9 +22,8 @@ namespace Milavo.OfflineApp.Models
 			FilePath = My.AddToFolder(folder, $"{Uid}.trv");
 			Directory.CreateDirectory(folder);
 
-			// OpenOrCreate does not truncate, so a shorter JSON written over a longer file leaves
-			// stale bytes at the end.
-			using var fs = new FileStream(FilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
+			// Create truncates, so a shorter JSON written over a longer file leaves no stale bytes.
+			using var fs = new FileStream(FilePath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
 			using var writer = new StreamWriter(fs);
 			
 			await writer.WriteAsync(this.ToJson());

@@ -37,9 +37,12 @@ namespace Milavo.OfflineApp.Models
 		[JsonIgnore]
 		public string FilePath { get; set; } = string.Empty;
 
+		// Guards Logs between AddEntry on pool threads and SaveToFile.
+		private readonly object logsLock = new();
+
 		public record ViewActionEntry(ViewActionTypes ActionID, float Position)
 		{
-			public long Created { get; } = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			public long Created { get; init; } = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
 			public OfflineViewActionReq ToRequest(ViewActionModel parent)
 				=> new OfflineViewActionReq
@@ -74,9 +77,10 @@ namespace Milavo.OfflineApp.Models
 
 				var sucsess = await VideoLog.Upload(entry.ToRequest(this));
 
-				// Runs on a pool thread; UploadOrSave reads a copy of Logs.
+				// Runs on a pool thread, so the add takes the lock; UploadOrSave reads a copy of Logs.
 				if (!sucsess)
-					Logs.Add(entry);
+					lock (logsLock)
+						Logs.Add(entry);
 			});
 		}
 
@@ -86,10 +90,14 @@ namespace Milavo.OfflineApp.Models
 			FilePath = My.AddToFolder(folder, Session + ".log");
 			Directory.CreateDirectory(folder);
 
-			// OpenOrCreate does not truncate; a shorter write leaves old trailing bytes.
-			using var fs = new FileStream(FilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
+			string json;
+			lock (logsLock)
+				json = this.ToJson();
+
+			// Create truncates, so a shorter write leaves no old trailing bytes.
+			using var fs = new FileStream(FilePath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
 			using var writer = new StreamWriter(fs);
-			await writer.WriteAsync(this.ToJson());
+			await writer.WriteAsync(json);
 		}
 
 		public void DeleteFile()

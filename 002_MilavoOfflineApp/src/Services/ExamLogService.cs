@@ -36,7 +36,8 @@ namespace Milavo.OfflineApp.Services
         {
             // Runs on any online change, including going offline; UploadOrSave then does nothing
             // because saveIfClosed is false.
-            foreach (var item in this.list.Where(x=>x.FilePath.HasValue()))
+            // A copy, since an exam saved while an upload is awaited joins the list.
+            foreach (var item in this.list.Where(x=>x.FilePath.HasValue()).ToList())
             {
                 // Items already on disk pass false so a failed retry does not write them again and
                 // add a duplicate.
@@ -51,13 +52,13 @@ namespace Milavo.OfflineApp.Services
                 try
                 {
                     var bag = await My.RestApi.AddExam(item.ToRequest());
-                    // Only a zero code deletes the file; any other code returns without saving, so
-                    // a new item is dropped.
+                    // Only a zero code deletes the file; any other code goes on to saving, so a new
+                    // item is kept.
                     if (bag.Code == 0)
                     {
                         item.DeleteFile();
+                        return;
                     }
-                    return;
                 }
                 catch (System.Exception)
                 {

@@ -67,10 +67,13 @@ namespace Milavo.OfflineApp.Services
         private async void syncProfile_Tick(object sender, EventArgs e)
         {
             this.syncProfileTimer.Stop();
-            // This early return skips the restart at the end, so periodic sync stops until the
-            // next login calls it again.
+            // Offline, signed out or downloading, the timer is restarted before returning, so the
+            // periodic sync resumes on a later tick.
             if (!State.IsOnline || State.CurrAccount == null || State.IsDownloading)
+            {
+                this.syncProfileTimer.Start();
                 return;
+            }
             this.profilePayload.AccountUid = State.CurrAccount.Uid.ToString();
             // Reading free disk space is throttled to once an hour; other fields are reused from
             // the payload built at construction.
@@ -151,7 +154,10 @@ namespace Milavo.OfflineApp.Services
         {
             this.syncTriviaTimer.Stop();
             if (!State.IsOnline || State.CurrAccount == null || State.IsDownloading)
+            {
+                this.syncTriviaTimer.Start();
                 return;
+            }
             this.profilePayload.AccountUid = State.CurrAccount.Uid.ToString();
             if (DateTime.Now.Subtract(this.lastDiskCheck).TotalMinutes > 60)
             {

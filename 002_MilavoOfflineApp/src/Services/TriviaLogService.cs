@@ -31,7 +31,8 @@ namespace Milavo.OfflineApp.Services
 
         private async void OnOnlineChange(object sender, bool e)
         {
-            foreach (var item in this.list.Where(x => x.FilePath.HasValue()))
+            // A copy, since a game saved while an upload is awaited joins the list.
+            foreach (var item in this.list.Where(x => x.FilePath.HasValue()).ToList())
             {
                 await UploadOrSave(item, false);
             }

@@ -39,7 +39,7 @@ public class VideoLogService
                                 })
                                 .Build();
 
-        // Only reconnects flush stored logs; the first successful StartAsync does not.
+        // Stored logs are flushed once the first StartAsync succeeds and again on each reconnect.
         connection.Reconnected += connected;
 
         try
@@ -47,6 +47,7 @@ public class VideoLogService
             // A failed start is only logged, with no retry here, so later uploads go through the
             // REST API.
             await connection.StartAsync();
+            await connected(connection.ConnectionId);
         }
         catch (Exception ex)
         {
@@ -59,9 +60,8 @@ public class VideoLogService
 
     async Task connected(string arg)
     {
-        // The query is lazy and UploadOrSave with saveIfClosed false does not add to list, so the
-        // loop does not change what it iterates.
-        var lst = list.Where(x => x.FilePath.HasValue());
+        // A copy, since a session closed while an upload is awaited joins the list.
+        var lst = list.Where(x => x.FilePath.HasValue()).ToList();
         foreach (var item in lst)
         {
             await UploadOrSave(item, false);
@@ -151,11 +151,12 @@ public class VideoLogService
         }
 
         // With the default true the item is saved again even when every entry was sent and its
-        // file just deleted, and it is added to list without any duplicate check.
+        // file just deleted, so it counts toward the daily limit; it joins list only once.
         if (saveIfClosed)
         {
             await item.SaveToFile(dir.FullName);
-            list.Add(item);
+            if (!list.Contains(item))
+                list.Add(item);
         }
     }
 

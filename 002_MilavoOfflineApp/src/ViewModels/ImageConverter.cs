@@ -25,7 +25,7 @@ namespace Milavo.OfflineApp.ViewModels
 				path = (value as FileViewModel).FilePath;
 			}
 
-			if (path != null)
+			if (path != null && File.Exists(path))
 			{
 				// new Uri throws if the path is not absolute.
 				var source = new Uri(path);

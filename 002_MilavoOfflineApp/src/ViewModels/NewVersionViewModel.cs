@@ -35,6 +35,7 @@ public class NewVersionViewModel : ViewModelBase
 
     private async void ping_Tick(object sender, EventArgs e)
     {
+        pingTimer.Stop();
         var mustStop = false;
         Func<long?, long, double?, bool> progressChanged = (totalDownloadSize, totalBytesRead, progressPercentage) =>
         {
@@ -75,7 +76,16 @@ public class NewVersionViewModel : ViewModelBase
         {
             filePath = Path.Combine(tempFolder, $"Milavo.OfflineApp-{NewVersion}-{Guid.NewGuid()}.msi");
         }
-        await Download(downloadUrl, filePath, progressChanged);
+        try
+        {
+            await Download(downloadUrl, filePath, progressChanged);
+        }
+        catch (Exception)
+        {
+            // A failed download is tried again when pingTimer ticks, five seconds later.
+            pingTimer.Start();
+            return;
+        }
         var proc = new Process();
         proc.StartInfo.FileName = "msiexec.exe";
         proc.StartInfo.ArgumentList.Add("/qn");

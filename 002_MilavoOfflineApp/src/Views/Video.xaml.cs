@@ -33,6 +33,8 @@ namespace Milavo.OfflineApp.Views
             timer.Interval = TimeSpan.FromMilliseconds(1000);
             timer.Tick += new EventHandler(timer_Tick);
             timer.Start();
+            // Leaving the page stops the timer, so it no longer ticks or keeps this view alive.
+            Unloaded += (_, _) => timer.Stop();
         }
 
         bool playerWasPlayingBeforeProgressChanged;

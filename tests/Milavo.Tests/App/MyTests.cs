@@ -29,4 +29,16 @@ public class MyTests
         Assert.Equal(data.ToJson(), loaded.ToJson());
         Assert.Equal((LimitInfo.LimitUnits.Videos, 2), (loaded.Users![0].Limit.Unit, loaded.Users[0].Limit.Value));
     }
+
+    [Fact]
+    public void CloneMe_CopiesTheAppFolder_AndGivesTheClonedAppPath()
+    {
+        var target = Directory.CreateTempSubdirectory("milavo-clone").FullName;
+
+        var cloned = My.CloneMe(target);
+
+        Assert.StartsWith(target, cloned);
+        Assert.True(File.Exists(cloned));
+        Directory.Delete(target, true);
+    }
 }

@@ -14,10 +14,13 @@ public class ResultLogServicesTests
         result.Answers.Add(new ExamAnswerActionModel { QuestionID = 70, IsCorrect = true });
 
         await new ExamLogService().UploadOrSave(result);
+        // Taken a second before it is read back, so a load time would differ from it.
+        await Task.Delay(1100);
 
         Assert.True(File.Exists(Path.Combine(TestSetup.LogsFolder, $"{result.Uid}.exm")));
         var loaded = TestSetup.Field<List<ExamActionModel>>(new ExamLogService(), "list").Single(x => x.Uid == result.Uid);
         Assert.Equal((7, 70, true), (loaded.ExamID, loaded.Answers.Single().QuestionID, loaded.Answers.Single().IsCorrect));
+        Assert.Equal(result.Created, loaded.Created);
         loaded.DeleteFile();
     }
 
@@ -29,10 +32,13 @@ public class ResultLogServicesTests
         game.Answers.Add(new TriviaGame.UserTriviaA { TriviaQID = 11, HasAnswered = true, IsCorrect = true, Helps = TriviaGame.TriviaHelps._5050 });
 
         await new TriviaLogService().UploadOrSave(game);
+        // Saved again, shorter: the file holds only the new JSON.
+        game.Score = 3;
+        await game.SaveToFile(TestSetup.LogsFolder);
 
         Assert.True(File.Exists(Path.Combine(TestSetup.LogsFolder, $"{game.Uid}.trv")));
         var loaded = TestSetup.Field<List<TriviaGameModel>>(new TriviaLogService(), "list").Single(x => x.Uid == game.Uid);
-        Assert.Equal((30, 5, 11, TriviaGame.TriviaHelps._5050), (loaded.Score, loaded.Bonus, loaded.Answers.Single().TriviaQID, loaded.Answers.Single().Helps));
+        Assert.Equal((3, 5, 11, TriviaGame.TriviaHelps._5050), (loaded.Score, loaded.Bonus, loaded.Answers.Single().TriviaQID, loaded.Answers.Single().Helps));
         loaded.DeleteFile();
     }
 
@@ -78,9 +84,14 @@ public class ResultLogServicesTests
         await using var backend = await BackendStub.StartAsync();
         State.IsOnline = true;
         await service.UploadOrSave(sentNow);
+        // One the server refuses, of another account, is kept on file.
+        var refused = new ExamActionModel { AccountUid = Guid.NewGuid(), UserID = userID, ExamID = 3 };
+        await service.UploadOrSave(refused);
         Events.OnOnlineChange();
         await TestSetup.Until(() => !File.Exists(file));
 
+        Assert.True(File.Exists(Path.Combine(TestSetup.LogsFolder, $"{refused.Uid}.exm")));
+        refused.DeleteFile();
         var exams = backend.Received.Exams.Where(x => (int)x["userID"]! == userID).ToList();
         var first = exams.Single(x => (int)x["examID"]! == 1);
         Assert.Equal((10, true), ((int)first["answers"]![0]!["examQID"]!, (bool)first["answers"]![0]!["isCorrect"]!));

@@ -55,4 +55,37 @@ public class SyncServiceTests
         Assert.StartsWith("Sync.Download", report.Method);
         Assert.Contains("404", report.Msg);
     }
+
+    [Fact]
+    public async Task Sync_WithTheBackendDown_GoesOnPastTheReportItCannotSend_AndFinishes()
+    {
+        State.IsOnline = true;
+        var finished = new TaskCompletionSource();
+        EventHandler<DownloadProgressChangedEventArgs> onSyncing = (_, args) =>
+        {
+            if (args.Msg == "כל השיעורים הורדו בהצלחה מנובה")
+                finished.TrySetResult();
+        };
+        Events.SyncingFiles += onSyncing;
+        try
+        {
+            SyncService.Init();
+            State.CurrAccount = new OfflineAuthAccount { Uid = Guid.NewGuid() };
+            State.CurrData = new Data
+            {
+                HasCourse = true,
+                Users = [new User { Id = 1, Videos = [new Video { Id = 1, Asset = "down1", Title = "חסר", Articles = [] }], Courses = [] }]
+            };
+            Events.OnCanSyncFilesChange();
+            await finished.Task.WaitAsync(TimeSpan.FromSeconds(30));
+        }
+        finally
+        {
+            Events.SyncingFiles -= onSyncing;
+            State.CurrAccount = null;
+            State.CurrData = null;
+        }
+
+        Assert.False(File.Exists(Path.Combine(My.DataFolder, "down1.mp4")));
+    }
 }

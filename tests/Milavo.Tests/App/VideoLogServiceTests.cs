@@ -74,6 +74,10 @@ public class VideoLogServiceTests
         var kept = File.ReadAllText(file).JsonTo<ViewActionModel>();
         Assert.Equal(new[] { ViewActionTypes.Play, ViewActionTypes.Pause }, kept.Logs!.Select(x => x.ActionID));
         Assert.Equal(12.5f, kept.Logs[1].Position);
+        // Saved again with less: the file holds only the new JSON.
+        session.Logs.RemoveAt(1);
+        await session.SaveToFile(TestSetup.LogsFolder);
+        Assert.Single(File.ReadAllText(file).JsonTo<ViewActionModel>().Logs!);
         State.CurrUser = child;
         State.LastSync = DateTime.Now;
         Assert.False(new VideoLogService().CanViewNext(child, video(8, 1)));
@@ -107,5 +111,27 @@ public class VideoLogServiceTests
         var logs = backend.Received.ViewLogs.ToDictionary(x => (string)x.Payload["sessionID"]!);
         Assert.Equal(("rest", "disconnected"), (logs["via-rest"].Via, (string)logs["via-rest"].Payload["hubError"]));
         Assert.Equal(("hub", null), (logs["via-hub"].Via, (string)logs["via-hub"].Payload["hubError"]));
+    }
+
+    [Fact]
+    public async Task StoredSession_IsSentWithItsTimesOnFirstConnect_AndAClosedSessionIsListedOnce()
+    {
+        var stored = new VideoLogService().OpenSession(BackendStub.AccountUid, 1, 4);
+        var entry = new ViewActionModel.ViewActionEntry(ViewActionTypes.Play, 3);
+        stored.Logs!.Add(entry);
+        await stored.SaveToFile(TestSetup.LogsFolder);
+        await Task.Delay(50);
+
+        await using var backend = await BackendStub.StartAsync();
+        var service = new VideoLogService();
+        await TestSetup.Until(() => backend.Received.ViewLogs.Any(x => (string)x.Payload["sessionID"]! == stored.Session));
+
+        Assert.Equal(entry.Created, (long)backend.Received.ViewLogs.Single(x => (string)x.Payload["sessionID"]! == stored.Session).Payload["created"]!);
+        await TestSetup.Until(() => !File.Exists(stored.FilePath));
+        var closed = service.OpenSession(BackendStub.AccountUid, 1, 5);
+        await service.UploadOrSave(closed);
+        await service.UploadOrSave(closed);
+        Assert.Single(TestSetup.Field<List<ViewActionModel>>(service, "list"), x => x == closed);
+        closed.DeleteFile();
     }
 }

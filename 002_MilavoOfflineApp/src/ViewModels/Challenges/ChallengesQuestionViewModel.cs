@@ -77,6 +77,7 @@ namespace Milavo.OfflineApp.ViewModels.Challenges
             
             OnPropertyChanged(nameof(CurrQuestion));
             OnPropertyChanged(nameof(this.CurrQuestionNumber));
+            OnPropertyChanged(nameof(this.ShowNext));
         }
 
         public TriviaGame.UserTriviaA CurrQuestion => game.Answers[this.currQuestionIndex];

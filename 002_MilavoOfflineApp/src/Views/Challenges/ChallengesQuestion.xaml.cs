@@ -78,7 +78,11 @@ public partial class ChallengesQuestion : UserControl
     private void TimerUp(object? sender, EventArgs e)
     {
         // Nothing is recorded on the question here, so a timed-out question keeps no selected
-        // answer, score or bonus.
+        // answer, score or bonus. The other options are disabled, so none can be chosen late.
+        foreach (var control in answerControls)
+        {
+            control.State = DiamondState.Disabled;
+        }
         getCorrectAnswerControl().State = DiamondState.Correct;
         ShowNextButton();
         SetNotification($"זמנך תם");
@@ -137,9 +141,6 @@ public partial class ChallengesQuestion : UserControl
     //selected answer
     private void AnswerSelected(object sender, MouseButtonEventArgs e)
     {
-        //stop timer
-        timer1.Stop();
-
         // Only Normal options accept a click, which excludes options disabled by 50:50 and options
         // already marked. This also rejects a null sender coming from SolveClick.
         if (sender is not AnswerOptionControl aoc || aoc.State != DiamondState.Normal) //another if in case pressed twice
@@ -157,6 +158,9 @@ public partial class ChallengesQuestion : UserControl
         //shouldn't happen
         if (currQuestion.SelectedAnswer != null)
             return;
+
+        //stop timer, only once an answer is taken, so a click on a disabled option leaves it running
+        timer1.Stop();
 
         currQuestion.SelectedAnswer = answer;
         // Elapsed answer time. For example, a total of 45 with 38 left gives 7.
@@ -242,7 +246,8 @@ public partial class ChallengesQuestion : UserControl
 
     private void SolveClick(object sender, RoutedEventArgs e)
     {
-        if (!data!.CanSolve || data!.CurrQuestion.SelectedAnswer != null)
+        // Refused once used, after an answer, or once the time is up.
+        if (!data!.CanSolve || data!.CurrQuestion.SelectedAnswer != null || timer1.TimeLeft <= 0)
             return;
 
         data!.CanSolve = false;
@@ -261,12 +266,12 @@ public partial class ChallengesQuestion : UserControl
 
 
     /// <summary>
-    /// Refused once used or after an answer. With three wrong answers, one wrong answer stays
-    /// enabled beside the correct one.
+    /// Refused once used, after an answer, or once the time is up. With three wrong answers, one
+    /// wrong answer stays enabled beside the correct one.
     /// </summary>
     private void SplitClick(object sender, RoutedEventArgs e)
     {
-        if (!data!.CanSplit || data!.CurrQuestion.SelectedAnswer != null)
+        if (!data!.CanSplit || data!.CurrQuestion.SelectedAnswer != null || timer1.TimeLeft <= 0)
             return;
         
         data!.CanSplit = false;
