@@ -223,7 +223,7 @@ public static class My
     }
     public static void ExecuteCommand(string cmd, string args = "")
     {
-        var proc = new Process()
+        using var proc = new Process()
         {
             StartInfo = new ProcessStartInfo(cmd, args)
             {

@@ -19,14 +19,14 @@ namespace Milavo.OfflineApp.Helpers
 			var downloadingFileName = Path.Combine(downloadFolder, Path.GetFileName(targetFilePath) + ".downloading");
 
 			using var httpClient = new HttpClient();
-			using var streamToReadFrom = await httpClient.GetStreamAsync(path);
+			using var streamToReadFrom = await httpClient.GetStreamAsync(path, cancelToken);
 
 			using var fs = File.Create(downloadingFileName);
-			await streamToReadFrom.CopyToAsync(fs);
+			await streamToReadFrom.CopyToAsync(fs, cancelToken);
 			fs.Close();
 
-			// File.Move throws if targetFilePath already exists.
-			File.Move(downloadingFileName, targetFilePath);
+			// An existing targetFilePath is overwritten.
+			File.Move(downloadingFileName, targetFilePath, true);
 			return true;
 		}
 

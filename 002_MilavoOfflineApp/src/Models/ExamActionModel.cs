@@ -97,6 +97,7 @@ public class ExamActionModel
             {
                 ExamQID = a.QuestionID,
                 IsCorrect = a.IsCorrect,
+                Created = a.Created,
             }).ToList()
         };
     }

@@ -13,10 +13,10 @@ namespace Milavo.OfflineApp.Models
 		public bool IsCorrect { get; set; }
 
 		/// <summary>
-		/// Get-only, so the timestamp is fixed at construction in Unix seconds; deserializing
-		/// cannot overwrite it.
+		/// Init-only, so the timestamp is fixed at construction in Unix seconds, or read back from
+		/// its file.
 		/// </summary>
 		[JsonPropertyName("c")]
-		public long Created { get; } = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		public long Created { get; init; } = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 	}
 }

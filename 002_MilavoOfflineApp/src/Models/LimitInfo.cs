@@ -6,15 +6,14 @@ namespace Milavo.OfflineApp.Models;
 public class LimitInfo
 {
     /// <summary>
-    /// ShortName is what ToString writes and what the string constructor parses. "M" means Minutes
-    /// even though the display name says "Days".
+    /// ShortName is what ToString writes and what the string constructor parses; "M" means Minutes.
     /// </summary>
     public enum LimitUnits
     {
         [Display(Name = "No Limit", ShortName = "X")]
         NoLimit = 0,
 
-        [Display(Name = "Days", ShortName = "M")]
+        [Display(Name = "Minutes", ShortName = "M")]
         Minutes,
 
         [Display(Name = "Videos", ShortName = "V")]

@@ -30,14 +30,15 @@ public class AccountLoginViewModel : ViewModelBase
     }
 
     /// <summary>
-    /// IsOnline, IsOffline and HasTrial read State on every get, so raising these notifications is
-    /// the only way bound controls refresh.
+    /// IsOnline, IsOffline, HasTrial and BtnTrialName read State on every get, so raising these
+    /// notifications is the only way bound controls refresh.
     /// </summary>
     private void OnOnlineChange(object sender, bool isOnline)
     {
         OnPropertyChanged(nameof(IsOnline));
         OnPropertyChanged(nameof(IsOffline));
         OnPropertyChanged(nameof(HasTrial));
+        OnPropertyChanged(nameof(BtnTrialName));
     }
 
     public bool IsOnline => State.IsOnline;
@@ -133,5 +134,11 @@ public class AccountLoginViewModel : ViewModelBase
     private void onErrorsChanged(string propertyName)
     {
         ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(propertyName));
+    }
+
+    public override void Dispose()
+    {
+        Common.Events.OnlineChange -= OnOnlineChange;
+        base.Dispose();
     }
 }

@@ -106,6 +106,7 @@ public class NavbarViewModel : ViewModelBase
         Events.AccountLogout -= OnAccountChange;
         Events.UserLogin -= OnUserChange;
         Events.UserLogout -= OnUserChange;
+        Events.DisplayModeChange -= OnDisplayModeChange;
         base.Dispose();
     }
 }

@@ -27,8 +27,8 @@ public partial class AnswerOptionControl : UserControl
     }
 
     /// <summary>
-    /// XAML and bindings set a dependency property through SetValue directly, so this greying only
-    /// runs when Enabled is assigned from code.
+    /// XAML and bindings set a dependency property through SetValue directly, so the greying and
+    /// its undoing run in EnabledProperty's change callback.
     /// </summary>
     public bool Enabled
     {
@@ -81,6 +81,9 @@ public partial class AnswerOptionControl : UserControl
 
     private void MouseLeave(object sender, MouseEventArgs e)
     {
+        // The cursor is reset first, also for an option that changed state under the mouse.
+        Mouse.OverrideCursor = Cursors.Arrow;
+
         //ignored if not enabled, or not in the original state (normal)
         if (!Enabled || State != DiamondState.Normal)
         {
@@ -88,11 +91,11 @@ public partial class AnswerOptionControl : UserControl
         }
 
         diamondDesign.Color = Brushes.LightGray;
-        Mouse.OverrideCursor = Cursors.Arrow;
     }
 
     public static readonly DependencyProperty EnabledProperty =
-        DependencyProperty.Register("Enabled", typeof(bool), typeof(AnswerOptionControl), new PropertyMetadata(true));
+        DependencyProperty.Register("Enabled", typeof(bool), typeof(AnswerOptionControl), new PropertyMetadata(true,
+            (d, e) => ((AnswerOptionControl)d).diamondDesign.Color = (bool)e.NewValue ? Brushes.LightGray : Brushes.DarkGray));
 
     public static readonly DependencyProperty TextProperty =
         DependencyProperty.Register("Text", typeof(string), typeof(AnswerOptionControl), new PropertyMetadata("Answer"));

@@ -72,6 +72,9 @@ namespace Milavo.OfflineApp.Views.Challenges
                 this.pieCollection[1].Value = 0;
                 this.tb1.Text = "";
             }
+            // A tick after Stop, the time-up one above included, leaves the display as it is.
+            if (!this.timer.Enabled)
+                return;
             // Remaining share as a percentage. Example: 63 of 100 gives 63 grey and 37 green.
             // TotalSeconds 0 gives NaN.
             var p2 = ((double)TimeLeft / (double)this.TotalSeconds) * 100;

@@ -7,7 +7,6 @@ namespace Milavo.Common.Helpers
     public static class CuttlyHelper
     {
         private const string serviceUrl = "https://cutt.ly/api/api.php?key={0}&short={1}";
-        private static readonly UrlGetHelper urlGetHelper = new UrlGetHelper();
 
         public static string Shorten(string apiKey,string url)
         {
@@ -29,6 +28,8 @@ namespace Milavo.Common.Helpers
             // Only a positive userDomain is appended; zero or negative leaves the query unchanged.
             if (userDomain > 0)
                 cuttlyUrl += $"&userDomain={userDomain}";
+
+            var urlGetHelper = new UrlGetHelper();
 
             // The url is escaped into the query, so its own query string stays one parameter.
             var queryUrl = string.Format(cuttlyUrl, apiKey, WebUtility.UrlEncode(url));
