@@ -15,7 +15,7 @@ namespace Milavo.OfflineApp.Common;
 
 public static class My
 {
-    internal const string FILE_NAME = ("data.d");
+    internal const string FILE_DATA = "data.d";
     internal const string FILE_TRIVIA = "trivia.d";
     /// <summary>
     /// Load and Save encrypt and decrypt only when this key has a value; otherwise the files hold
@@ -217,9 +217,7 @@ public static class My
 
         }
 
-        var ret = AppFilePath.Replace(AppFolder, targetFolder);
-
-        return ret;
+        return AppFilePath.Replace(AppFolder, targetFolder);
     }
     public static void ExecuteCommand(string cmd, string args = "")
     {
@@ -307,7 +305,7 @@ public static class My
     {
         MainWindow = mainWindow;
 
-        var filePath = Path.Combine(DataFolder, FILE_NAME);
+        var filePath = Path.Combine(DataFolder, FILE_DATA);
 
         if (File.Exists(filePath))
         {
@@ -344,22 +342,22 @@ public static class My
 
         if (File.Exists(filePath))
         {
-            string data2;
+            string data;
 
-            using (var fs2 = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (var reader2 = new StreamReader(fs2))
+            using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var reader = new StreamReader(fs))
             {
-                data2 = await reader2.ReadToEndAsync();
+                data = await reader.ReadToEndAsync();
             }
 
             if (ENCRYPTION_KEY.HasValue())
             {
-                data2 = data2.Decrypt(ENCRYPTION_KEY);
+                data = data.Decrypt(ENCRYPTION_KEY);
             }
 
             try
             {
-                State.CurrDataTrivia = data2.JsonTo<DataTrivia>();
+                State.CurrDataTrivia = data.JsonTo<DataTrivia>();
 
 
             }

@@ -57,16 +57,16 @@ public static class SyncService
         var download = new DirectoryInfo(My.AddToFolder(My.DataFolder, "temp", false));
 
         // Every top-level file starts out as a candidate for deletion, except the two data files
-        // and .log, .exm and .trv files. io() removes each file that is still referenced, and
-        // whatever is left at the end gets deleted. Keys are lower-case so they can match io()'s
-        // lower-cased lookup.
+        // and .log, .exm and .trv files. queueFile() removes each file that is still referenced,
+        // and whatever is left at the end gets deleted. Keys are lower-case so they can match
+        // queueFile()'s lower-cased lookup.
         var redundant = root.GetFiles("*.*", SearchOption.TopDirectoryOnly)
-                            .Where(file => !file.Name.Equals("data.d")
-                                        && !file.Name.Equals("trivia.d")
+                            .Where(file => !file.Name.Equals(My.FILE_DATA)
+                                        && !file.Name.Equals(My.FILE_TRIVIA)
                                         && !file.Extension.ToLower().IsIn(".log", ".exm", ".trv"))
                             .ToDictionary(f => f.Name.ToLower(), f => f);
         // Zero-length files are treated as broken downloads. They are deleted right away so that
-        // io() sees them as missing and queues them again.
+        // queueFile() sees them as missing and queues them again.
         while (redundant.Any(f => f.Value.Length == 0))
         {
             var bad = redundant.First(f => f.Value.Length == 0);
@@ -81,14 +81,14 @@ public static class SyncService
         {
             foreach (var video in user.Videos!)
             {
-                io(video.Asset, "001.jpg", "p");
-                io(video.Asset, "main.zip", "mp4");
+                queueFile(video.Asset, "001.jpg", "p");
+                queueFile(video.Asset, "main.zip", "mp4");
                 // The article itself is never used. Any number of articles queues the same
-                // main.pdf once, because io() skips keys it has already seen. No articles means no
-                // PDF.
+                // main.pdf once, because queueFile() skips keys it has already seen. No articles
+                // means no PDF.
                 foreach (var article in video.Articles!)
                 {
-                    io(video.Asset, "main.pdf", "pdf");
+                    queueFile(video.Asset, "main.pdf", "pdf");
                 }
             }
 
@@ -96,8 +96,8 @@ public static class SyncService
             {
                 foreach (var video in course.Items.Where(x => x.Video != null).Select(x => x.Video!))
                 {
-                    io(video.Asset, "001.jpg", "p");
-                    io(video.Asset, "main.zip", "mp4");
+                    queueFile(video.Asset, "001.jpg", "p");
+                    queueFile(video.Asset, "main.zip", "mp4");
                 }
             }
         }
@@ -247,7 +247,7 @@ public static class SyncService
         // Maps the remote asset path "videos\{asset}\{source}" to the local "{asset}.{targetExt}".
         // For example, asset "ab12" with "main.zip" becomes ab12.mp4. A file that already exists
         // is kept from deletion and is not downloaded again.
-        void io(string asset, string source, string targetExt)
+        void queueFile(string asset, string source, string targetExt)
         {
             var key = $"videos\\{asset}\\{source}";
             if (pending.ContainsKey(key))

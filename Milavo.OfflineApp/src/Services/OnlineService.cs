@@ -92,7 +92,7 @@ namespace Milavo.OfflineApp.Services
             };
             try
             {
-                var bag = (await My.RestApi.GetData(request));
+                var bag = await My.RestApi.GetData(request);
                 if (bag.Code > 0)
                 {
                     throw new Exception(bag.Msg);
@@ -106,7 +106,7 @@ namespace Milavo.OfflineApp.Services
                     // IsTrial is copied from the local account before the data is stored.
                     bag.Data.IsTrial = State.CurrAccount.IsTrial;
                     State.CurrData = bag.Data;
-                    await My.Save(State.CurrData, "data.d");
+                    await My.Save(State.CurrData, My.FILE_DATA);
                     if (State.CurrUser != null)
                     {
                         var user = bag.Data.Users.FirstOrDefault(x => x.Id == State.CurrUser.Id);
@@ -179,7 +179,7 @@ namespace Milavo.OfflineApp.Services
                 if (bag.Data.ToJson().MD5Hash() != State.CurrDataTrivia.ToJson().MD5Hash())
                 {
                     State.CurrDataTrivia = bag.Data;
-                    await My.Save(State.CurrDataTrivia, "trivia.d");
+                    await My.Save(State.CurrDataTrivia, My.FILE_TRIVIA);
                 }
             }
             catch (Exception ex)
