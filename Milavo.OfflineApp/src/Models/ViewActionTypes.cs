@@ -15,7 +15,7 @@ namespace Milavo.OfflineApp.Models
         Speed = 8,
         Complete = 256,
         LastPosition = 2048,
-        ForLogViews = 2307,
-        StopActions = 258
+        ForLogViews = LastPosition | Complete | Pause | Play,
+        StopActions = Complete | Pause
     }
 }
