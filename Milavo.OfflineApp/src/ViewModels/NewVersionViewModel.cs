@@ -14,7 +14,7 @@ namespace Milavo.OfflineApp.ViewModels;
 
 public class NewVersionViewModel : ViewModelBase
 {
-    private DispatcherTimer pingTimer;
+    private DispatcherTimer downloadTimer;
 
 
     public NewVersionViewModel(string newVersion)
@@ -24,18 +24,18 @@ public class NewVersionViewModel : ViewModelBase
         NewVersion = newVersion;
         OnPropertyChanged(nameof(NewVersion));
 
-        pingTimer = new DispatcherTimer
+        downloadTimer = new DispatcherTimer
         {
             Interval = TimeSpan.FromSeconds(5)
         };
 
-        pingTimer.Tick += ping_Tick;
-        ping_Tick(null, null);
+        downloadTimer.Tick += download_Tick;
+        download_Tick(null, null);
     }
 
-    private async void ping_Tick(object sender, EventArgs e)
+    private async void download_Tick(object sender, EventArgs e)
     {
-        pingTimer.Stop();
+        downloadTimer.Stop();
         var mustStop = false;
         Func<long?, long, double?, bool> progressChanged = (totalDownloadSize, totalBytesRead, progressPercentage) =>
         {
@@ -82,8 +82,8 @@ public class NewVersionViewModel : ViewModelBase
         }
         catch (Exception)
         {
-            // A failed download is tried again when pingTimer ticks, five seconds later.
-            pingTimer.Start();
+            // A failed download is tried again when downloadTimer ticks, five seconds later.
+            downloadTimer.Start();
             return;
         }
         var proc = new Process();
