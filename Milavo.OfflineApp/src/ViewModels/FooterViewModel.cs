@@ -59,9 +59,9 @@ public class FooterViewModel : ViewModelBase
         }
 
         if (args.ProgressPercentage > 0
-            && DownloadPercent != (int)Math.Round((double)args.ProgressPercentage))
+            && DownloadPercent != (int)Math.Round(args.ProgressPercentage))
         {
-            DownloadPercent = (int)Math.Round((double)args.ProgressPercentage);
+            DownloadPercent = (int)Math.Round(args.ProgressPercentage);
             OnPropertyChanged(nameof(DownloadPercent));
         }
     }

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Data;
 using System.Globalization;
 using System.Windows.Media.Imaging;
-using FileViewModel = Milavo.OfflineApp.ViewModels.FileViewModel;
 using System.Windows;
 
 namespace Milavo.OfflineApp.ViewModels
@@ -17,12 +16,12 @@ namespace Milavo.OfflineApp.ViewModels
 		{
 			var path = value as string;
 
-			if (value is FileViewModel)
+			if (value is FileViewModel file)
 			{
-				if (!(value as FileViewModel).IsFileFound)
+				if (!file.IsFileFound)
 					return DependencyProperty.UnsetValue;
 
-				path = (value as FileViewModel).FilePath;
+				path = file.FilePath;
 			}
 
 			if (path != null && File.Exists(path))
@@ -30,16 +29,16 @@ namespace Milavo.OfflineApp.ViewModels
 				// new Uri throws if the path is not absolute.
 				var source = new Uri(path);
 
-				var bi3 = new BitmapImage();
+				var bitmap = new BitmapImage();
 
-				bi3.BeginInit();
-				bi3.UriSource = source;
+				bitmap.BeginInit();
+				bitmap.UriSource = source;
 				// OnLoad reads the image fully at EndInit, so the file is not held open
 				// afterwards.
-				bi3.CacheOption = BitmapCacheOption.OnLoad;
-				bi3.EndInit();
+				bitmap.CacheOption = BitmapCacheOption.OnLoad;
+				bitmap.EndInit();
 
-				return bi3;
+				return bitmap;
 			}
 
 			return DependencyProperty.UnsetValue;

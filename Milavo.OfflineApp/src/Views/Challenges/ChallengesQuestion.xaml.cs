@@ -60,8 +60,8 @@ public partial class ChallengesQuestion : UserControl
         {
             // Elapsed seconds are truncated, so 3.7 s gives 3 and shows 2 left. After 5 s the
             // timer stops before advancing, so it cannot fire a second advance.
-            var cs = (int)(DateTime.Now - autoNextStart).TotalSeconds;
-            var timeLeft = 5 - cs;
+            var elapsed = (int)(DateTime.Now - autoNextStart).TotalSeconds;
+            var timeLeft = 5 - elapsed;
 
             if (timeLeft <= 0)
             {
@@ -300,8 +300,7 @@ public partial class ChallengesQuestion : UserControl
     {
         // Lifelines reset only when a new view model is assigned, so each is available once per
         // game, not once per question.
-        var item = e.NewValue;
-        data = (ChallengesQuestionViewModel)item;
+        data = (ChallengesQuestionViewModel)e.NewValue;
 
         if (data != null)
         {

@@ -28,7 +28,7 @@ namespace Milavo.OfflineApp.Views.Challenges
         /// Overlay drawn over the same inner shape with a transparent fill; only its stroke
         /// changes, showing the Correct highlight.
         /// </summary>
-        private System.Windows.Shapes.Polygon polygon2 = new System.Windows.Shapes.Polygon();
+        private System.Windows.Shapes.Polygon highlightPolygon = new System.Windows.Shapes.Polygon();
         public DiamondDesignControl()
         {
             this.InitializeComponent();
@@ -38,14 +38,14 @@ namespace Milavo.OfflineApp.Views.Challenges
                 this.polygon.Fill = this.Color;
 
 
-                this.polygon2.Stroke = System.Windows.Media.Brushes.Transparent;
-                this.polygon2.StrokeThickness = 4;
-                this.polygon2.Fill = System.Windows.Media.Brushes.Transparent;
+                this.highlightPolygon.Stroke = System.Windows.Media.Brushes.Transparent;
+                this.highlightPolygon.StrokeThickness = 4;
+                this.highlightPolygon.Fill = System.Windows.Media.Brushes.Transparent;
             }
-            // The order of adding sets the z-order, so the highlight stroke of polygon2 draws over
+            // The order of adding sets the z-order, so the stroke of highlightPolygon draws over
             // polygon.
             this.canvas.Children.Add(this.polygon);
-            this.canvas.Children.Add(this.polygon2);
+            this.canvas.Children.Add(this.highlightPolygon);
 
         }
         public double SideLineLength
@@ -75,7 +75,7 @@ namespace Milavo.OfflineApp.Views.Challenges
 
         /// <summary>
         /// Maps State to fill and highlight colours. Only Normal and Correct use Color; the default
-        /// branch leaves the polygon2 stroke as it was.
+        /// branch leaves the highlightPolygon stroke as it was.
         /// </summary>
         private void ReColor()
         {
@@ -84,21 +84,21 @@ namespace Milavo.OfflineApp.Views.Challenges
 
                 case DiamondState.Normal:
                     this.polygon.Fill = this.Color;
-                    this.polygon2.Stroke = Brushes.Transparent;
+                    this.highlightPolygon.Stroke = Brushes.Transparent;
                     break;
                 case DiamondState.Disabled:
                     this.polygon.Fill = Brushes.SandyBrown;
-                    this.polygon2.Stroke = Brushes.Transparent;
+                    this.highlightPolygon.Stroke = Brushes.Transparent;
                     break;
 
                 case DiamondState.Wrong:
                     this.polygon.Fill = Brushes.LightSalmon;
-                    this.polygon2.Stroke = Brushes.Transparent;
+                    this.highlightPolygon.Stroke = Brushes.Transparent;
                     break;
 
                 case DiamondState.Correct:
                     this.polygon.Fill = this.Color;
-                    this.polygon2.Stroke = Brushes.LightGreen;
+                    this.highlightPolygon.Stroke = Brushes.LightGreen;
                     break;
                 default:
                     this.polygon.Fill = this.Color;
@@ -148,18 +148,18 @@ namespace Milavo.OfflineApp.Views.Challenges
             pointCollection.Add(new System.Windows.Point(SideLineLength + AngleLength, height - this.polygon.StrokeThickness));
             pointCollection.Add(new System.Windows.Point(SideLineLength, height / 2));
 
-            var pointCollection2 = new System.Windows.Media.PointCollection();
-            pointCollection2.Add(new System.Windows.Point(SideLineLength, height / 2));
-            pointCollection2.Add(new System.Windows.Point(SideLineLength + AngleLength, this.polygon.StrokeThickness));
-            pointCollection2.Add(new System.Windows.Point(width - (SideLineLength + AngleLength), this.polygon.StrokeThickness));
-            pointCollection2.Add(new System.Windows.Point(width - (SideLineLength), height / 2));
+            var highlightPointCollection = new System.Windows.Media.PointCollection();
+            highlightPointCollection.Add(new System.Windows.Point(SideLineLength, height / 2));
+            highlightPointCollection.Add(new System.Windows.Point(SideLineLength + AngleLength, this.polygon.StrokeThickness));
+            highlightPointCollection.Add(new System.Windows.Point(width - (SideLineLength + AngleLength), this.polygon.StrokeThickness));
+            highlightPointCollection.Add(new System.Windows.Point(width - (SideLineLength), height / 2));
             // This point repeats the previous one, so the closing segment has zero length.
-            pointCollection2.Add(new System.Windows.Point(width - (SideLineLength), height / 2));
-            pointCollection2.Add(new System.Windows.Point(width - (SideLineLength + AngleLength), height - this.polygon.StrokeThickness));
-            pointCollection2.Add(new System.Windows.Point(SideLineLength + AngleLength, height - this.polygon.StrokeThickness));
-            pointCollection2.Add(new System.Windows.Point(SideLineLength, height / 2));
+            highlightPointCollection.Add(new System.Windows.Point(width - (SideLineLength), height / 2));
+            highlightPointCollection.Add(new System.Windows.Point(width - (SideLineLength + AngleLength), height - this.polygon.StrokeThickness));
+            highlightPointCollection.Add(new System.Windows.Point(SideLineLength + AngleLength, height - this.polygon.StrokeThickness));
+            highlightPointCollection.Add(new System.Windows.Point(SideLineLength, height / 2));
             this.polygon.Points = pointCollection;
-            this.polygon2.Points = pointCollection2;
+            this.highlightPolygon.Points = highlightPointCollection;
             this.ReColor();
 
             base.OnRender(drawingContext);

@@ -77,9 +77,9 @@ namespace Milavo.OfflineApp.Views.Challenges
                 return;
             // Remaining share as a percentage. Example: 63 of 100 gives 63 grey and 37 green.
             // TotalSeconds 0 gives NaN.
-            var p2 = ((double)TimeLeft / (double)this.TotalSeconds) * 100;
-            this.pieCollection[0].Value = p2;
-            this.pieCollection[1].Value = 100 - p2;
+            var percentLeft = ((double)TimeLeft / this.TotalSeconds) * 100;
+            this.pieCollection[0].Value = percentLeft;
+            this.pieCollection[1].Value = 100 - percentLeft;
             this.tb1.Text = this.TimeLeft.ToString("0");
         }
         internal void OnTimeUp()
